@@ -32,6 +32,11 @@ namespace Play
                 "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } }
         };
 
+        /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
+        private static readonly Dictionary<(string stage, string name), Vector2> Placed = new Dictionary<(string, string), Vector2>
+        {
+        };
+
         private static IEnumerable<Vector2> Grid(float x0, float x1, float y0, float y1)
         {
             for (float y = y1; y >= y0 - 0.01f; y -= 0.6f)
@@ -254,6 +259,10 @@ namespace Play
                 field.SetValue(stage, field.FieldType == typeof(GameObject) ? obj : (object)obj.GetComponent<SpriteRenderer>());
             }
             Wire(stage);
+            foreach (KeyValuePair<(string stage, string name), Vector2> place in Placed.Where(p => p.Key.stage == stageType.Name))
+            {
+                content.transform.Find(place.Key.name).localPosition = place.Value;
+            }
             if (HiddenAtStart.TryGetValue(stageType.Name, out string[] hidden))
             {
                 foreach (string name in hidden)
