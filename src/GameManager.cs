@@ -105,6 +105,12 @@ public class GameManager : MonoBehaviour {
         // ステージスライド・右サイドまでの X座標
         rPosX = StageManager.StageWidth - 7.2f;
 
+        // インタースティシャル表示（完了時の処理は HandleInterStitialShowResult）
+        if (Advertisement.IsReady("video")) {
+            var options = new ShowOptions { resultCallback = HandleInterStitialShowResult };
+            Advertisement.Show("video", options);
+        }
+
     }
 
 
