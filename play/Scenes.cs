@@ -29,7 +29,11 @@ namespace Play
         private static readonly Dictionary<string, string[]> HiddenAtStart = new Dictionary<string, string[]>
         {
             { "CatGohan", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
-                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } }
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } },
+            { "Kinobori", new[] { "CushionFuton", "CushionBlueSeat", "FlyDroonShadow", "SoundUnya", "SoundGochin" } },
+            { "SyukudaiCutter", new[] { "Action6_DeskTopOpen", "Action9_DeskBottomOpenTape", "Action7_DeskBottomOpen", "Action10_Tape",
+                "Ase", "SerifBikkuri", "SerifQuestion" } },
+            { "OshaberiObachan", new[] { "Action5_SunGlassArea", "SoundPechakucha", "SmileLine", "SoundDogya" } }
         };
 
         /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
