@@ -29,12 +29,33 @@ namespace Play
         private static readonly Dictionary<string, string[]> HiddenAtStart = new Dictionary<string, string[]>
         {
             { "CatGohan", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
-                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } }
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } },
+            { "Kusamushiri", new[] { "Cat", "Mother", "DropTowel", "Hose", "NekojarashiBarabara", "Water" } },
+            { "SyukudaiTananoue", new[] { "Action6_DeskTopOpen", "Action9_DeskBottomOpenTape", "Action7_DeskBottomOpen", "Action50_Tape",
+                "BookOneYuka", "BookTwoYuka", "BookThreeYuka", "Action40_GetSyukudaiArea", "Action41_BookYukaArea", "Action80_MikanBox",
+                "Action45_BuildHashigoArea", "Action93_StudyOnTanaArea", "SerigQuestion", "Ase" } }
         };
 
         /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
         private static readonly Dictionary<(string stage, string name), Vector2> Placed = new Dictionary<(string, string), Vector2>
         {
+            // Kusamushiri starts on its right half (stage at x -7.2): the basket, door, faucet, snake and weeds 6-8 are there.
+            { ("Kusamushiri", "Action1_Sentakukago"), new Vector2(7.2f, 4.5f) },
+            { ("Kusamushiri", "Action10_NokisakiFusumaLeft"), new Vector2(7.8f, 4.5f) },
+            { ("Kusamushiri", "Action3_Jaguchi"), new Vector2(9f, 4.5f) },
+            { ("Kusamushiri", "Action6_Kusa"), new Vector2(5.4f, 3.9f) },
+            { ("Kusamushiri", "Action7_Kusa"), new Vector2(6f, 3.9f) },
+            { ("Kusamushiri", "Action8_Kusa"), new Vector2(6.6f, 3.9f) },
+            { ("Kusamushiri", "Action9_Snake"), new Vector2(7.2f, 3.9f) },
+            // SyukudaiTananoue's desk, its drawers, the tape and the bag are on the right half.
+            { ("SyukudaiTananoue", "DeskChair"), new Vector2(6f, 4.5f) },
+            { ("SyukudaiTananoue", "Action3_DeskTopClose"), new Vector2(6.6f, 4.5f) },
+            { ("SyukudaiTananoue", "Action4_DeskBottomClose"), new Vector2(7.2f, 4.5f) },
+            { ("SyukudaiTananoue", "Action6_DeskTopOpen"), new Vector2(7.8f, 4.5f) },
+            { ("SyukudaiTananoue", "Action9_DeskBottomOpenTape"), new Vector2(8.4f, 4.5f) },
+            { ("SyukudaiTananoue", "Action7_DeskBottomOpen"), new Vector2(9f, 4.5f) },
+            { ("SyukudaiTananoue", "Action50_Tape"), new Vector2(9.6f, 4.5f) },
+            { ("SyukudaiTananoue", "Action20_Bag"), new Vector2(4.8f, 3.9f) },
         };
 
         private static IEnumerable<Vector2> Grid(float x0, float x1, float y0, float y1)
