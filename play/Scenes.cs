@@ -29,7 +29,16 @@ namespace Play
         private static readonly Dictionary<string, string[]> HiddenAtStart = new Dictionary<string, string[]>
         {
             { "CatGohan", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
-                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } }
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } },
+            { "CatFusuma", new[] { "Action6_ChestTopOpen", "Action7_ChestCenterOpen", "Action8_ChestBottomOpen", "Action9_ChestCenterOpenGumBall",
+                "Action10_GumBall", "Action11_FusumaLeftHole", "Action12_FusumaRightHole", "Action15_FusumaLeftMonkey", "Action16_FusumaRightMonkey",
+                "Mother", "SlowBall", "SoundZubon" } },
+            { "HaeBachin", new[] { "Mother", "SoundBachin", "SoundDogya", "Attack" } },
+            { "RainDayTeruteru", new[] { "TeruteruLeft", "TeruteruRight", "Action13_CurtainLeftOpen", "Action14_CurtainRightOpen",
+                "Action15_TeruteruLeft", "Action16_TeruteruRight", "Action26_ChestTopOpen", "Action27_ChestCenterOpen", "Action28_ChestBottomOpen",
+                "Action29_ChestBottomOpenKuchibeni", "Action30_Kuchibeni", "Sun" } },
+            { "SojikiCatGorogoro", new[] { "SoundUriuri", "SoundSyubo", "Action11_Locker_Door_Open", "Action21_KeyLocker_Door_Open",
+                "Action12_Sojiki", "Action13_Bucket", "Action32_KitchenLeftDoorClose" } }
         };
 
         /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
