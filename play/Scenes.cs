@@ -37,7 +37,16 @@ namespace Play
             { "Kusamushiri", new[] { "Cat", "Mother", "DropTowel", "Hose", "NekojarashiBarabara", "Water" } },
             { "SyukudaiTananoue", new[] { "Action6_DeskTopOpen", "Action9_DeskBottomOpenTape", "Action7_DeskBottomOpen", "Action50_Tape",
                 "BookOneYuka", "BookTwoYuka", "BookThreeYuka", "Action40_GetSyukudaiArea", "Action41_BookYukaArea", "Action80_MikanBox",
-                "Action45_BuildHashigoArea", "Action93_StudyOnTanaArea", "SerigQuestion", "Ase" } }
+                "Action45_BuildHashigoArea", "Action93_StudyOnTanaArea", "SerigQuestion", "Ase" } },
+            { "CatFusuma", new[] { "Action6_ChestTopOpen", "Action7_ChestCenterOpen", "Action8_ChestBottomOpen", "Action9_ChestCenterOpenGumBall",
+                "Action10_GumBall", "Action11_FusumaLeftHole", "Action12_FusumaRightHole", "Action15_FusumaLeftMonkey", "Action16_FusumaRightMonkey",
+                "Mother", "SlowBall", "SoundZubon" } },
+            { "HaeBachin", new[] { "Mother", "SoundBachin", "SoundDogya", "Attack" } },
+            { "RainDayTeruteru", new[] { "TeruteruLeft", "TeruteruRight", "Action13_CurtainLeftOpen", "Action14_CurtainRightOpen",
+                "Action15_TeruteruLeft", "Action16_TeruteruRight", "Action26_ChestTopOpen", "Action27_ChestCenterOpen", "Action28_ChestBottomOpen",
+                "Action29_ChestBottomOpenKuchibeni", "Action30_Kuchibeni", "Sun" } },
+            { "SojikiCatGorogoro", new[] { "SoundUriuri", "SoundSyubo", "Action11_Locker_Door_Open", "Action21_KeyLocker_Door_Open",
+                "Action12_Sojiki", "Action13_Bucket", "Action32_KitchenLeftDoorClose" } }
         };
 
         /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
