@@ -29,12 +29,21 @@ namespace Play
         private static readonly Dictionary<string, string[]> HiddenAtStart = new Dictionary<string, string[]>
         {
             { "CatGohan", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
-                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } }
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } },
+            { "GomibakoShot", new[] { "Mother", "Kamikuzu", "TapMes" } },
+            { "EatPurin", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Purin", "Action30_KibakoInKitchen" } },
+            { "EscapeHorrorDream", new[] { "CatShippo", "SoundGyaa", "Action4_CatSuccessZone", "CatKigurumi", "Tameiki" } },
+            { "FatherSenaka", new[] { "Action5_Cat", "Action14_KitchenLeftDoorOpen", "Action15_KitchenCenterDoorOpen",
+                "Action16_KitchenRightDoorOpen", "Action17_Kettle", "KitchenConroFire", "SmileLine", "SoundPi", "SoundGotsun", "ShinbunshiOnGround" } }
         };
 
         /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
         private static readonly Dictionary<(string stage, string name), Vector2> Placed = new Dictionary<(string, string), Vector2>
         {
+            // The ball flies up to the bin (Trash, on the next free spot: -1.8, 3.9) over the idle cat; the jumping cat meets it.
+            { ("GomibakoShot", "Kamikuzu"), new Vector2(2.4f, -1.0f) },
+            { ("GomibakoShot", "Cat"), new Vector2(0.6f, 1.0f) },
         };
 
         private static IEnumerable<Vector2> Grid(float x0, float x1, float y0, float y1)
