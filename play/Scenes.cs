@@ -46,7 +46,13 @@ namespace Play
                 "Action15_TeruteruLeft", "Action16_TeruteruRight", "Action26_ChestTopOpen", "Action27_ChestCenterOpen", "Action28_ChestBottomOpen",
                 "Action29_ChestBottomOpenKuchibeni", "Action30_Kuchibeni", "Sun" } },
             { "SojikiCatGorogoro", new[] { "SoundUriuri", "SoundSyubo", "Action11_Locker_Door_Open", "Action21_KeyLocker_Door_Open",
-                "Action12_Sojiki", "Action13_Bucket", "Action32_KitchenLeftDoorClose" } }
+                "Action12_Sojiki", "Action13_Bucket", "Action32_KitchenLeftDoorClose" } },
+            { "GomibakoShot", new[] { "Mother", "Kamikuzu", "TapMes" } },
+            { "EatPurin", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Purin", "Action30_KibakoInKitchen" } },
+            { "EscapeHorrorDream", new[] { "CatShippo", "SoundGyaa", "Action4_CatSuccessZone", "CatKigurumi", "Tameiki" } },
+            { "FatherSenaka", new[] { "Action5_Cat", "Action14_KitchenLeftDoorOpen", "Action15_KitchenCenterDoorOpen",
+                "Action16_KitchenRightDoorOpen", "Action17_Kettle", "KitchenConroFire", "SmileLine", "SoundPi", "SoundGotsun", "ShinbunshiOnGround" } }
         };
 
         /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
@@ -69,6 +75,9 @@ namespace Play
             { ("SyukudaiTananoue", "Action7_DeskBottomOpen"), new Vector2(9f, 4.5f) },
             { ("SyukudaiTananoue", "Action50_Tape"), new Vector2(9.6f, 4.5f) },
             { ("SyukudaiTananoue", "Action20_Bag"), new Vector2(4.8f, 3.9f) },
+            // The ball flies up to the bin (Trash, on the next free spot: -1.8, 3.9) over the idle cat; the jumping cat meets it.
+            { ("GomibakoShot", "Kamikuzu"), new Vector2(2.4f, -1.0f) },
+            { ("GomibakoShot", "Cat"), new Vector2(0.6f, 1.0f) },
         };
 
         private static IEnumerable<Vector2> Grid(float x0, float x1, float y0, float y1)
