@@ -254,11 +254,11 @@ namespace Play
             GameObject stage = GameObject.Find("GameContent/" + _Global._Common.StageName + "/Content");
             if (target == null && stage != null && System.Text.RegularExpressions.Regex.IsMatch(name, "^Action[0-9]+$"))
             {
-                // ActionN is the stage's active Action object of that number, or else a plain hit area.
-                Transform numbered = Children(stage).FirstOrDefault(t => t.gameObject.activeSelf && t.gameObject.layer == 8
-                    && System.Text.RegularExpressions.Regex.Replace(t.name, "[^0-9]", "") == name.Substring(6));
-                target = numbered != null ? numbered.gameObject
-                    : stage.transform.Find(name) == null ? Scenes.AddHitArea(stage, name) : null;
+                // ActionN is the stage's Action object of that number (while shown), or else a plain hit area.
+                List<Transform> numbered = Children(stage).Where(t => t.gameObject.layer == 8
+                    && System.Text.RegularExpressions.Regex.Replace(t.name, "[^0-9]", "") == name.Substring(6)).ToList();
+                target = numbered.Count == 0 ? Scenes.AddHitArea(stage, name)
+                    : numbered.Where(t => t.gameObject.activeSelf).Select(t => t.gameObject).FirstOrDefault();
             }
             if (target == null)
             {

@@ -25,11 +25,22 @@ namespace Play
             { ("GomibakoShot", "KamikuzuObj"), typeof(KamikuzuScript) }
         };
 
+        /// <summary>Objects that stage code hides or switches off, whose taps it takes as an action number: named ActionN_Name.</summary>
+        private static readonly Dictionary<(string stage, string field), int> ActionOf = new Dictionary<(string, string), int>
+        {
+            { ("CatGohan", "TomatoObj"), 5 },
+            { ("CatGohan", "CanfoodObj"), 17 },
+            { ("CatGohan", "CankiriObj"), 18 },
+            { ("RainDayTeruteru", "KasaObj"), 50 },
+            { ("RainDayTeruteru", "TissueBoxObj"), 60 },
+            { ("EatPurin", "PurinObj"), 5 }
+        };
+
         /// <summary>The prefab objects that start hidden (what the stage shows later: open doors, items inside).</summary>
         private static readonly Dictionary<string, string[]> HiddenAtStart = new Dictionary<string, string[]>
         {
             { "CatGohan", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
-                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Tomato", "Canfood", "Cankiri" } },
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Action5_Tomato", "Action17_Canfood", "Action18_Cankiri" } },
             { "Kinobori", new[] { "CushionFuton", "CushionBlueSeat", "FlyDroonShadow", "SoundUnya", "SoundGochin" } },
             { "SyukudaiCutter", new[] { "Action6_DeskTopOpen", "Action9_DeskBottomOpenTape", "Action7_DeskBottomOpen", "Action10_Tape",
                 "Ase", "SerifBikkuri", "SerifQuestion" } },
@@ -49,7 +60,7 @@ namespace Play
                 "Action12_Sojiki", "Action13_Bucket", "Action32_KitchenLeftDoorClose" } },
             { "GomibakoShot", new[] { "Mother", "Kamikuzu", "TapMes" } },
             { "EatPurin", new[] { "Action3_CoolerTopDoorOpen", "Action4_CoolerBottomDoorOpen", "Action14_KitchenLeftDoorOpen",
-                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Purin", "Action30_KibakoInKitchen" } },
+                "Action15_KitchenCenterDoorOpen", "Action16_KitchenRightDoorOpen", "Action5_Purin", "Action30_KibakoInKitchen" } },
             { "EscapeHorrorDream", new[] { "CatShippo", "SoundGyaa", "Action4_CatSuccessZone", "CatKigurumi", "Tameiki" } },
             { "FatherSenaka", new[] { "Action5_Cat", "Action14_KitchenLeftDoorOpen", "Action15_KitchenCenterDoorOpen",
                 "Action16_KitchenRightDoorOpen", "Action17_Kettle", "KitchenConroFire", "SmileLine", "SoundPi", "SoundGotsun", "ShinbunshiOnGround" } }
@@ -289,7 +300,8 @@ namespace Play
                 {
                     continue;
                 }
-                string name = ObjectName(field.Name);
+                string name = ActionOf.TryGetValue((stageType.Name, field.Name), out int action)
+                    ? "Action" + action + "_" + ObjectName(field.Name) : ObjectName(field.Name);
                 bool inView = name.StartsWith("ActionInView");
                 Vector2 at = inView ? ViewSpots[viewSpot++] : Spots[spot++];
                 GameObject obj = Hit(name, content, at.x, at.y, 0f, inView ? 9 : name.StartsWith("Action") ? 8 : 0, 0.5f, 0.5f);

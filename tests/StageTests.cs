@@ -70,18 +70,26 @@ namespace Game.Tests
             Assert.True(UtilTouch.isEnabled);
             Assert.False(Play.Shown("ItemDialogCanvas"));
 
-            play.Run("tap Action11", "tap Action18", CloseItemDialog, "tap Action2", "tap Action5", CloseItemDialog);
-            Assert.Equal(new[] { -276f, -138f, 0f }, new[] { 0, 1, 2 }.Select(i => Play.Find("HaveItem" + i).transform.localPosition.x));
+            play.Run("tap Action11", "tap Action18", CloseItemDialog);
+            Assert.Equal(new[] { -276f, -138f }, new[] { 0, 1 }.Select(i => Play.Find("HaveItem" + i).transform.localPosition.x));
 
-            // The opener on the viewed can: the opened can takes the can's slot, the items right of the opener close up.
+            // The opener on the viewed can: the opened can is made while both are held, in the can's slot.
             play.Run("view 0", "wait 0.3", "drag 1 ActionInView21_CanOpen", "wait 0.3", "tap CloseButton", "wait 0.3");
-            Assert.Equal(new[] { 3, 1 }, Play.Items());
-            Assert.Equal(-138f, Play.Find("HaveItem2").transform.localPosition.x);
-            Assert.Equal(-276f, Play.Find("HaveItem3").transform.localPosition.x);
+            Assert.Equal(-276f, Play.Find("HaveItem2").transform.localPosition.x);
 
-            play.Run("tap Action13", "tap Action12", "tap Action17", CloseItemDialog);
-            Assert.Equal(new[] { 3, 1, 2 }, Play.Items());
-            Assert.Equal(0f, Play.Find("HaveItem0").transform.localPosition.x);
+            play.Run("tap Action2", "tap Action5", CloseItemDialog);
+            Assert.Equal(new[] { 3, 1 }, Play.Items());
+            Assert.Equal(-138f, Play.Find("HaveItem0").transform.localPosition.x);
+        }
+
+        [Fact]
+        public void AnItemUsedOnTheStageLeavesAndTheItemsRightOfItCloseUp()
+        {
+            var play = new Play(1).Run("wait 2.5", "tap Action2", "tap Action5", CloseItemDialog, "tap Action12", "tap Action17", CloseItemDialog,
+                "drag 0 Action22");
+            Assert.Equal(new[] { 2 }, Play.Items());
+            Assert.Equal(-276f, Play.Find("HaveItem1").transform.localPosition.x);
+            Assert.False(UtilTouch.isEnabled);
         }
 
         [Fact]
