@@ -66,6 +66,18 @@ namespace Play
                 "Action16_KitchenRightDoorOpen", "Action17_Kettle", "KitchenConroFire", "SmileLine", "SoundPi", "SoundGotsun", "ShinbunshiOnGround" } }
         };
 
+        /// <summary>Prefab objects whose collider starts off: the stage turns it on when they can be reached.</summary>
+        private static readonly Dictionary<string, string[]> CollidersOffAtStart = new Dictionary<string, string[]>
+        {
+            { "CatFusuma", new[] { "Action20_MonkeyDoll" } },
+            { "GomibakoShot", new[] { "Action3_FishCookie" } },
+            { "EatPurin", new[] { "Action18_Rimocon" } },
+            { "EscapeHorrorDream", new[] { "Action10_Yurei" } },
+            { "Kinobori", new[] { "Action2_Kinoita", "Action3_Monkey", "Action41_MonohoshizaoFuton", "Action30_BlueSeat" } },
+            { "Kusamushiri", new[] { "Action13_Monohoshizao" } },
+            { "SyukudaiTananoue", new[] { "Action25_Itakugi" } }
+        };
+
         /// <summary>Prefab objects with a place of their own (where the stage's moves depend on it), in Content's coordinates.</summary>
         private static readonly Dictionary<(string stage, string name), Vector2> Placed = new Dictionary<(string, string), Vector2>
         {
@@ -317,6 +329,13 @@ namespace Play
             foreach (KeyValuePair<(string stage, string name), Vector2> place in Placed.Where(p => p.Key.stage == stageType.Name))
             {
                 content.transform.Find(place.Key.name).localPosition = place.Value;
+            }
+            if (CollidersOffAtStart.TryGetValue(stageType.Name, out string[] off))
+            {
+                foreach (string name in off)
+                {
+                    content.transform.Find(name).GetComponent<BoxCollider2D>().enabled = false;
+                }
             }
             if (HiddenAtStart.TryGetValue(stageType.Name, out string[] hidden))
             {
