@@ -215,7 +215,7 @@ namespace Play
             Wire(back, "LoadingObj", loading);
             back.GetComponent<Button>().onClick.AddListener(back.GoToStages);
             var hint = UiButton("HintButton", ui, 280, 580).AddComponent<HintButton>();
-            var config = UiButton("ConfigButton", ui, 180, 580);
+            UiButton("ConfigButton", ui, 180, 580);
             var restart = UiButton("RestartButton", ui, 80, 580).AddComponent<RestartButton>();
             foreach (string name in new[] { "BackToStagesButton", "HintButton", "ConfigButton", "RestartButton" })
             {
@@ -259,13 +259,12 @@ namespace Play
             Ui("Background", hintCanvas, 0, 0, typeof(Image)).SetActive(false);
             GameObject hintPanel = Ui("BackgroundImage", hintCanvas, 0, 1300, typeof(CanvasGroup), typeof(Image));
             hintPanel.GetComponent<CanvasGroup>().interactable = false;
-            GameObject systemDialog = null;
             for (int i = 1; i <= 3; i++)
             {
-                var content1 = UiButton("HintContentButton" + i, hintPanel, 0, 0, typeof(Image)).AddComponent<HintContentButton>();
-                content1.GetComponent<Image>().sprite = Named(Sprite.Create(null, new Rect(0, 0, 400, 160), Vector2.zero), "HintContentButton");
-                content1.GetComponent<Button>().onClick.AddListener(content1.ViewHintContent);
-                content1.gameObject.SetActive(false);
+                var hintContent = UiButton("HintContentButton" + i, hintPanel, 0, 0, typeof(Image)).AddComponent<HintContentButton>();
+                hintContent.GetComponent<Image>().sprite = Named(Sprite.Create(null, new Rect(0, 0, 400, 160), Vector2.zero), "HintContentButton");
+                hintContent.GetComponent<Button>().onClick.AddListener(hintContent.ViewHintContent);
+                hintContent.gameObject.SetActive(false);
             }
             UiButton("CloseButton", hintPanel, 0, -450).GetComponent<Button>().onClick.AddListener(hint.HideHint);
             GameObject mainContent = Ui("MainContentBackgroundImage", hintCanvas, 0, 0, typeof(CanvasGroup), typeof(Image));
@@ -276,7 +275,7 @@ namespace Play
             var mainClose = UiButton("CloseButton", mainContent, 0, -450).AddComponent<HintMainContentCloseButton>();
             mainClose.GetComponent<Button>().onClick.AddListener(mainClose.Close);
 
-            systemDialog = SystemDialog(loading).gameObject;
+            GameObject systemDialog = SystemDialog(loading).gameObject;
             foreach (HintContentButton b in hintPanel.GetComponentsInChildren<HintContentButton>(true))
             {
                 Wire(b, "SystemDialogObj", systemDialog);
