@@ -168,8 +168,7 @@ namespace Play
                     return "its panel takes no input";
                 }
             }
-            Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
-            if (screen.x < 0 || screen.x > Screen.width || screen.y < 0 || screen.y > Screen.height)
+            if (!OnScreen(target.transform))
             {
                 return "off screen";
             }
@@ -265,8 +264,7 @@ namespace Play
                 error = "no active object " + name;
                 return null;
             }
-            Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.position);
-            if (screen.x < 0 || screen.x > Screen.width || screen.y < 0 || screen.y > Screen.height)
+            if (!OnScreen(target.transform))
             {
                 error = name + " is off screen";
                 return null;
