@@ -88,11 +88,8 @@ namespace Play
                 case "drag" when words.Length == 3:
                     error = Drag(words[1], words[2]);
                     break;
-                case "anim" when words.Length == 3:
-                    error = Anim(words[1], words[2]);
-                    break;
                 default:
-                    error = "commands: click PATH, tap NAME, drag SLOT NAME, view SLOT, anim PATH STATE, wait SECONDS, quit";
+                    error = "commands: click PATH, tap NAME, drag SLOT NAME, view SLOT, wait SECONDS, quit";
                     break;
             }
             if (error != null)
@@ -270,21 +267,6 @@ namespace Play
                 return null;
             }
             return target;
-        }
-
-        /// <summary>Plays an animator state, as the controller would.</summary>
-        public string Anim(string path, string state)
-        {
-            GameObject target = GameObject.Find(path) ?? Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true))
-                .Where(t => ("/" + Path(t)).EndsWith("/" + path)).Select(t => t.gameObject).FirstOrDefault();
-            var animator = target == null ? null : target.GetComponent<Animator>();
-            if (animator == null)
-            {
-                return "no animator at " + path;
-            }
-            animator.Play(state);
-            Engine.Step(FrameTime);
-            return null;
         }
 
         // ---- what the player sees ----

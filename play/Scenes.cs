@@ -103,6 +103,37 @@ namespace Play
             { ("GomibakoShot", "Cat"), new Vector2(0.6f, 1.0f) },
         };
 
+        /// <summary>The plainest table of each animator controller whose state a stage script tests: the entry state ("" where
+        /// no script tests it), then pairs of a parameter value, or of a state that has played through, and the state it leads to.
+        /// The values are the scripts' own constants.</summary>
+        private static readonly Dictionary<(string stage, string name), string[]> Controllers = new Dictionary<(string, string), string[]>
+        {
+            { ("CatGohan", "Girl"), new[] { "", "isSit=True", "Girl@SitPlease" } },
+            { ("CatGohan", "Cat"), new[] { "", "isMogumogu=True", "Cat@MogumoguToLeft", "isIyaiya=True", "Cat@Iyaiya" } },
+            { ("CatFusuma", "Girl"), new[] { "", "isBallSlow=True", "Girl@BallSlowBack", "isGaan=True", "Girl@GaanBack" } },
+            // The cat goes for the monkey (Funfun) while it moves to it, a second, then plays with it (Jare) on that side.
+            { ("CatFusuma", "Cat"), new[] { "", "isFunfunToLeft=True", "Cat@FunfunToLeft", "Cat@FunfunToLeft", "Cat@JareToLeft",
+                "isFunfunToRight=True", "Cat@FunfunToRight", "Cat@FunfunToRight", "Cat@Jare" } },
+            // GIRL_ANGRY_BAT, CAT_RUN_TO_RIGHT
+            { ("HaeBachin", "Girl"), new[] { "", "type=1", "Girl@AngryBat" } },
+            { ("HaeBachin", "Cat"), new[] { "", "type=1", "Cat@RunToRight" } },
+            // MOTHER_ANGRY, GIRL_CLEANER_DO_MOTHER
+            { ("SojikiCatGorogoro", "Mother"), new[] { "", "type=2", "Mother@AngryHocho" } },
+            { ("SojikiCatGorogoro", "Girl"), new[] { "", "type=2", "Girl@CleanerDoMother" } },
+            // CAT_IDLE_KEEPER, CAT_EAT_COOKIE
+            { ("GomibakoShot", "Cat"), new[] { "Cat@Keeper", "type=0", "Cat@Keeper", "type=4", "Cat@EatCookie" } },
+            // GIRL_ON_PURIN; CAT_NOBI, CAT_PO
+            { ("EatPurin", "Girl"), new[] { "", "type=1", "Girl@ItadakiOnPurin" } },
+            { ("EatPurin", "Cat"), new[] { "", "type=1", "Cat@BackNobi", "type=5", "Cat@BackPo" } },
+            // MOTHER_IDLE; TV_MANZAI_IDLE, TV_NATURE
+            { ("FatherSenaka", "Mother"), new[] { "Mother@IdleSit", "type=0", "Mother@IdleSit" } },
+            { ("FatherSenaka", "Action30_TVScreen"), new[] { "TV@ManzaiIdle", "type=0", "TV@ManzaiIdle", "type=1", "TV@Nature" } },
+            // CAT_IDLE, CAT_IDLE_MASK, CAT_IDLE_GLASS; GIRL_IDLE, GIRL_IDLE_NININBAORI, GIRL_IDLE_MASK, GIRL_IDLE_GLASS, GIRL_IDLE_GLASS_MASK
+            { ("OshaberiObachan", "Cat"), new[] { "Cat@Idle", "type=0", "Cat@Idle", "type=6", "Cat@IdleMask", "type=7", "Cat@IdleGlass" } },
+            { ("OshaberiObachan", "Girl"), new[] { "Girl@IdleOut", "type=0", "Girl@IdleOut", "type=12", "Girl@NininbaoriIdle",
+                "type=14", "Girl@IdleMask", "type=15", "Girl@IdleGlass", "type=16", "Girl@IdleGlassMask" } }
+        };
+
         private static IEnumerable<Vector2> Grid(float x0, float x1, float y0, float y1)
         {
             for (float y = y1; y >= y0 - 0.01f; y -= 0.6f)
@@ -316,7 +347,15 @@ namespace Play
                 bool inView = name.StartsWith("ActionInView");
                 Vector2 at = inView ? ViewSpots[viewSpot++] : Spots[spot++];
                 GameObject obj = Hit(name, content, at.x, at.y, 0f, inView ? 9 : name.StartsWith("Action") ? 8 : 0, 0.5f, 0.5f);
-                obj.AddComponent<Animator>();
+                var animator = obj.AddComponent<Animator>();
+                if (Controllers.TryGetValue((stageType.Name, name), out string[] table))
+                {
+                    animator.runtimeAnimatorController = new RuntimeAnimatorController { entry = table[0] };
+                    for (int i = 1; i < table.Length; i += 2)
+                    {
+                        animator.runtimeAnimatorController.next[table[i]] = table[i + 1];
+                    }
+                }
                 if (inView)
                 {
                     obj.AddComponent<ActionInViewManager>();

@@ -26,5 +26,19 @@ namespace Game.Tests
             bool clear = file.EndsWith("-clear.txt");
             Assert.True(Play.Shown("SuccessCanvas") == clear && Play.Shown("FailedCanvas") != clear, play.Output.ToString());
         }
+
+        /// <summary>On FatherSenaka the boiling kettle sends the mother to the stove; back to the channel she left, she sits down again.</summary>
+        [Fact]
+        public void TheMotherBackToHerChannelSitsDownAndPlayGoesOn()
+        {
+            string[] lines = File.ReadAllLines(Path.Combine(Folder, "09-FatherSenaka-clear.txt"));
+            var play = new Play(9).Run(lines.Take(System.Array.IndexOf(lines, "tap Action21") + 1).ToArray()).Run("wait 0.3");
+            Assert.Null(Play.Find("Action20_KitchenConroArea"));
+
+            play.Run("wait 12");
+            Assert.NotNull(Play.Find("Action20_KitchenConroArea"));
+            Assert.True(UtilTouch.isEnabled);
+            Assert.False(Play.Shown("FailedCanvas"));
+        }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public Sprite sprite;
         public Color color = Color.white;
         public bool flipX;
-        public bool flipY;
     }
 
     public class Collider2D : Behaviour
@@ -51,11 +50,7 @@ namespace UnityEngine
         }
     }
 
-    public class Rigidbody2D : Component
-    {
-        public float gravityScale = 1f;
-        public bool isKinematic;
-    }
+    public class Rigidbody2D : Component { }
 
     public struct RaycastHit2D
     {
@@ -115,26 +110,63 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Parameters are stored; the state changes only through Play (no controller asset here).</summary>
+    /// <summary>The plainest table of an animator controller (the asset is not in the source): its entry state, the state that
+    /// a parameter value ("type=1", "isSit=True") leads to, and the state that a state goes on to once it has played through.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        public string entry = "";
+        public readonly Dictionary<string, string> next = new Dictionary<string, string>();
+    }
+
+    /// <summary>Parameters are stored; a change moves the state, on the next frame step, as the controller's table says.</summary>
     public class Animator : Behaviour
     {
         internal Dictionary<string, object> parameters = new Dictionary<string, object>();
         internal string state = "";
         internal float normalizedTime;
+        private RuntimeAnimatorController controller;
+        private string changed;
         public float speed = 1f;
 
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        public RuntimeAnimatorController runtimeAnimatorController
         {
-            state = stateName;
-            this.normalizedTime = normalizedTime;
+            get { return controller; }
+            set
+            {
+                controller = value;
+                state = value.entry;
+                normalizedTime = 0f;
+            }
+        }
+
+        public void SetBool(string name, bool value) { Set(name, value, false); }
+        public void SetInteger(string name, int value) { Set(name, value, 0); }
+
+        private void Set(string name, object value, object unset)
+        {
+            if (!value.Equals(parameters.TryGetValue(name, out object old) ? old : unset))
+            {
+                changed = name + "=" + value;
+            }
+            parameters[name] = value;
+        }
+
+        /// <summary>A frame: a changed parameter leads to its state (or, without one in the table, to a state that no script
+        /// tests: the value itself), then time goes on, and a state that has played through goes on where the table says.</summary>
+        internal void Advance(float deltaTime)
+        {
+            if (controller != null && changed != null)
+            {
+                state = controller.next.TryGetValue(changed, out string to) ? to : changed;
+                normalizedTime = 0f;
+            }
+            changed = null;
+            normalizedTime += speed * deltaTime;
+            if (controller != null && normalizedTime >= 1f && controller.next.TryGetValue(state, out string after))
+            {
+                state = after;
+                normalizedTime = 0f;
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -163,8 +195,6 @@ namespace UnityEngine
             Played.Add((clip == null ? "(none)" : clip.name, volumeScale * volume));
         }
 
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-
         public void Stop()
         {
             Played.Add(("(stop)", 0f));
@@ -188,11 +218,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return new Sprite { texture = texture, rect = rect, name = "" };
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            return Create(texture, rect, pivot);
         }
     }
 
