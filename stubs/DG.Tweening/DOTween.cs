@@ -16,12 +16,10 @@ namespace DG.Tweening
     {
         Unset,
         Linear,
-        InQuad,
         OutQuad,
         InOutQuad,
         InCubic,
         OutCubic,
-        InOutCubic,
         InExpo,
         OutExpo,
         InOutExpo,
@@ -36,10 +34,7 @@ namespace DG.Tweening
 
     public enum RotateMode
     {
-        Fast,
-        FastBeyond360,
-        WorldAxisAdd,
-        LocalAxisAdd
+        Fast
     }
 
     public abstract class Tween
@@ -59,8 +54,6 @@ namespace DG.Tweening
         private float waited;
         private float elapsed;
         private int completedLoops;
-
-        public bool active { get { return !killed; } }
 
         internal float FullDuration { get { return loops < 0 ? float.PositiveInfinity : delay + duration * loops; } }
 
@@ -147,34 +140,14 @@ namespace DG.Tweening
             completedLoops = 0;
         }
 
-        /// <summary>Jumps to the end: the end values, then OnComplete.</summary>
-        internal void Finish()
-        {
-            if (killed)
-            {
-                return;
-            }
-            if (!begun)
-            {
-                begun = true;
-                Startup();
-                onStart?.Invoke();
-            }
-            Apply(1f, loopType != LoopType.Yoyo || loops % 2 == 1);
-            killed = true;
-            onComplete?.Invoke();
-        }
-
         internal static float Evaluate(Ease ease, float t)
         {
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
                 case Ease.InCubic: return t * t * t;
                 case Ease.OutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
                 case Ease.InExpo: return t <= 0f ? 0f : (float)Math.Pow(2, 10 * (t - 1));
                 case Ease.OutExpo: return t >= 1f ? 1f : 1f - (float)Math.Pow(2, -10 * t);
                 case Ease.InOutExpo:
@@ -218,7 +191,6 @@ namespace DG.Tweening
     {
         private readonly List<(float at, Tween tween)> tweens = new List<(float, Tween)>();
         private readonly List<(float at, TweenCallback callback)> callbacks = new List<(float, TweenCallback)>();
-        private float lastAppend;
         private float position = -1f;
         private readonly Dictionary<Tween, float> reached = new Dictionary<Tween, float>();
 
@@ -227,22 +199,11 @@ namespace DG.Tweening
             ease = Ease.Linear;
         }
 
-        public Sequence Append(Tween t)
-        {
-            return Insert(duration, t);
-        }
-
-        public Sequence Join(Tween t)
-        {
-            return Insert(lastAppend, t);
-        }
-
         public Sequence Insert(float atPosition, Tween t)
         {
             DOTween.tweens.Remove(t);
             t.inSequence = true;
             tweens.Add((atPosition, t));
-            lastAppend = atPosition;
             duration = Math.Max(duration, atPosition + t.FullDuration);
             return this;
         }
@@ -308,16 +269,12 @@ namespace DG.Tweening
             return s;
         }
 
-        public static int KillAll(bool complete = false)
+        public static int KillAll()
         {
             List<Tween> all = tweens.ToList();
             tweens.Clear();
             foreach (Tween t in all)
             {
-                if (complete)
-                {
-                    t.Finish();
-                }
                 t.killed = true;
             }
             return all.Count;
@@ -360,12 +317,12 @@ namespace DG.Tweening
             }
         }
 
-        internal static int Kill(object target, bool complete)
+        internal static int Kill(object target)
         {
             List<Tween> found = tweens.Where(t => t.target == target && !t.killed).ToList();
             foreach (Tween t in found)
             {
-                t.Kill(complete);
+                t.Kill();
             }
             return found.Count;
         }
@@ -424,18 +381,13 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        /// <summary>Safe on a null tween, as in DOTween; with complete it first jumps to the end.</summary>
+        /// <summary>Safe on a null tween, as in DOTween.</summary>
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (t == null || t.killed)
+            if (t != null)
             {
-                return;
+                t.killed = true;
             }
-            if (complete)
-            {
-                t.Finish();
-            }
-            t.killed = true;
         }
 
         public static T Pause<T>(this T t) where T : Tween
@@ -454,23 +406,6 @@ namespace DG.Tweening
                 t.playing = true;
             }
             return t;
-        }
-
-        /// <summary>From the start again, delay included; a finished tween is brought back.</summary>
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (t == null)
-            {
-                return;
-            }
-            t.Restarted();
-            t.Rewind();
-            t.killed = false;
-            t.playing = true;
-            if (!t.inSequence && !DOTween.tweens.Contains(t))
-            {
-                DOTween.tweens.Add(t);
-            }
         }
     }
 }

@@ -107,7 +107,7 @@ namespace DG.Tweening
 
         public static int DOKill(this Component target, bool complete = false)
         {
-            return DOTween.Kill(target, complete);
+            return DOTween.Kill(target);
         }
 
         public static Tweener DOFade(this SpriteRenderer r, float endValue, float duration)

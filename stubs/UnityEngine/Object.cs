@@ -43,16 +43,6 @@ namespace UnityEngine
 
         public override string ToString() { return name; }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return Instantiate(original, parent, false);
-        }
-
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             GameObject source = original is Component c ? c.gameObject : (GameObject)(Object)original;
@@ -71,8 +61,6 @@ namespace UnityEngine
                 Engine.destroyQueue.Add(obj);
             }
         }
-
-        public static void DontDestroyOnLoad(Object target) { }
     }
 
     public sealed class GameObject : Object
@@ -177,11 +165,6 @@ namespace UnityEngine
             return components.OfType<T>().FirstOrDefault();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
         public Component GetComponent(string type)
         {
             return components.FirstOrDefault(c => c.GetType().Name == type);
@@ -224,8 +207,6 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag { get { return owner.tag; } }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
@@ -247,16 +228,9 @@ namespace UnityEngine
         {
             return Engine.StartCoroutine(this, routine);
         }
-
-        public void StopAllCoroutines()
-        {
-            Engine.coroutines.RemoveAll(c => c.owner == this);
-        }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         private Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -308,7 +282,6 @@ namespace UnityEngine
             get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
@@ -337,11 +310,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return children[index]; }
 
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? Engine.roots.IndexOf(owner) : parentTransform.children.IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (parentTransform != null)
@@ -365,8 +333,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
     public class RectTransform : Transform

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
         {
@@ -27,7 +26,6 @@ namespace UnityEngine
             deltaTime = dt * timeScale;
             time += deltaTime;
             unscaledTime += dt;
-            frameCount++;
         }
 
         internal static void Reset()
@@ -50,7 +48,6 @@ namespace UnityEngine
     {
         public TouchPhase phase;
         public Vector2 position;
-        public int fingerId;
     }
 
     /// <summary>Touches come from the host (SetTouch); there is no mouse.</summary>
