@@ -471,7 +471,7 @@ namespace Play
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false))
+                    if (Cloner.Serialized(f))
                     {
                         yield return f;
                     }
