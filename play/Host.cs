@@ -45,15 +45,9 @@ namespace Play
             {
                 Click("StagesButton");
                 Wait(1.4f);
-                var select = GameObject.Find("StageNumberButton").GetComponent<StageNumberButton>();
-                if (Blocked(GameObject.Find("StageNumberButton/Stage" + stage)) != null)
+                if (Click("StageNumberButton/Stage" + stage) != null)
                 {
-                    output.WriteLine("stage " + stage + " is locked: starting it directly");
-                    select.GoToStage(stage);
-                }
-                else
-                {
-                    Click("StageNumberButton/Stage" + stage);
+                    output.WriteLine("stage " + stage + " is locked");
                 }
                 Wait(1.4f);
             }
