@@ -303,8 +303,8 @@ namespace Play
             GameObject items = GameObject.Find("ItemsCanvas/Items");
             if (items != null)
             {
-                output.WriteLine("items: " + string.Join(", ", Children(items)
-                    .OrderBy(t => t.localPosition.x).Select(t => t.name.Replace("HaveItem", "") + ":" + t.GetComponent<HaveItem>().ItemVal)));
+                output.WriteLine("items: " + string.Join(", ", Items()
+                    .Select(t => t.name.Replace("HaveItem", "") + ":" + t.GetComponent<HaveItem>().ItemVal)));
             }
             foreach (Animator animator in Roots().SelectMany(r => r.GetComponentsInChildren<Animator>(true)))
             {
@@ -331,6 +331,12 @@ namespace Play
             }
             output.WriteLine("buttons: " + string.Join(", ", Roots().SelectMany(r => r.GetComponentsInChildren<Selectable>())
                 .Where(s => Blocked(s.gameObject) == null).Select(s => Path(s.transform))));
+        }
+
+        /// <summary>The inventory bar's items, left to right.</summary>
+        public static IEnumerable<Transform> Items()
+        {
+            return Children(GameObject.Find("ItemsCanvas/Items")).OrderBy(t => t.localPosition.x);
         }
 
         private static IEnumerable<Transform> Children(GameObject g)
@@ -395,7 +401,7 @@ namespace Play
             }
         }
 
-        private static bool Shown(string canvas)
+        public static bool Shown(string canvas)
         {
             GameObject panel = GameObject.Find(canvas + "/BackgroundImage");
             return GameObject.Find(canvas + "/Background") != null && panel != null && panel.GetComponent<CanvasGroup>().alpha > 0f;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using Play;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // Static state (Time, scenes, PlayerPrefs, UtilTouch, _Common) is shared: one test at a time.
@@ -60,14 +59,12 @@ namespace Game.Tests
 
         public static bool Shown(string canvas)
         {
-            return Find(canvas + "/Background") != null && Get<CanvasGroup>(canvas + "/BackgroundImage").alpha == 1f;
+            return Host.Shown(canvas);
         }
 
         public static int[] Items()
         {
-            GameObject items = Find("ItemsCanvas/Items");
-            return Enumerable.Range(0, items.transform.childCount).Select(i => items.transform.GetChild(i))
-                .OrderBy(t => t.localPosition.x).Select(t => t.GetComponent<HaveItem>().ItemVal).ToArray();
+            return Host.Items().Select(t => t.GetComponent<HaveItem>().ItemVal).ToArray();
         }
 
         public static bool Played(string clip, float volume = 1f)
