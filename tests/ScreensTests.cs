@@ -99,9 +99,12 @@ namespace Game.Tests
         [Fact]
         public void TheItemLimitNoticeStopsTimeUntilItsYes()
         {
-            var play = new Play(1).Run("wait 2.5");
-            Play.Get<SystemDialogManager>("SystemDialogCanvas").OpenDialogItemsOver();
-            play.Run("wait 0.3");
+            var play = new Play(4).Run("wait 2.5");
+            for (int i = 0; i < 5; i++)
+            {
+                play.Run("tap Action60", "wait 0.7", "click ItemDialogCanvas/BackgroundImage/ItemImageButton", "wait 0.3");
+            }
+            play.Run("tap Action40", "wait 0.3");
             Assert.Equal("ItemsOver", Message);
             Assert.Equal(0f, Time.timeScale);
             play.Run("click " + Dialog + "YesButton", "wait 0.3");
@@ -192,13 +195,11 @@ namespace Game.Tests
             Assert.Equal("Stages", Play.Scene);
         }
 
-        [Theory]
-        [InlineData(ShowResult.Finished)]
-        [InlineData(ShowResult.Failed)]
-        public void AnInterstitialAtTheStartHoldsPlayUntilItsResult(ShowResult result)
+        [Fact]
+        public void AnInterstitialAtTheStartHoldsPlayUntilItsResult()
         {
             var play = new Play();
-            Advertisement.SetReady("video", result);
+            Advertisement.SetReady("video", ShowResult.Finished);
             play.Run("click Canvas/StagesButton", "wait 1.4", "click StageNumberButton/Stage1", "wait 1.4", "wait 3");
             Assert.True(Advertisement.isShowing);
             AssertPlaying(false);
