@@ -45,15 +45,9 @@ namespace Play
             {
                 Click("StagesButton");
                 Wait(1.4f);
-                var select = GameObject.Find("StageNumberButton").GetComponent<StageNumberButton>();
-                if (Blocked(GameObject.Find("StageNumberButton/Stage" + stage)) != null)
+                if (Click("StageNumberButton/Stage" + stage) != null)
                 {
-                    output.WriteLine("stage " + stage + " is locked: starting it directly");
-                    select.GoToStage(stage);
-                }
-                else
-                {
-                    Click("StageNumberButton/Stage" + stage);
+                    output.WriteLine("stage " + stage + " is locked");
                 }
                 Wait(1.4f);
             }
@@ -291,8 +285,8 @@ namespace Play
             GameObject items = GameObject.Find("ItemsCanvas/Items");
             if (items != null)
             {
-                output.WriteLine("items: " + string.Join(", ", Children(items)
-                    .OrderBy(t => t.localPosition.x).Select(t => t.name.Replace("HaveItem", "") + ":" + t.GetComponent<HaveItem>().ItemVal)));
+                output.WriteLine("items: " + string.Join(", ", Items()
+                    .Select(t => t.name.Replace("HaveItem", "") + ":" + t.GetComponent<HaveItem>().ItemVal)));
             }
             foreach (Animator animator in Roots().SelectMany(r => r.GetComponentsInChildren<Animator>(true)))
             {
@@ -319,6 +313,12 @@ namespace Play
             }
             output.WriteLine("buttons: " + string.Join(", ", Roots().SelectMany(r => r.GetComponentsInChildren<Selectable>())
                 .Where(s => Blocked(s.gameObject) == null).Select(s => Path(s.transform))));
+        }
+
+        /// <summary>The inventory bar's items, left to right.</summary>
+        public static IEnumerable<Transform> Items()
+        {
+            return Children(GameObject.Find("ItemsCanvas/Items")).OrderBy(t => t.localPosition.x);
         }
 
         private static IEnumerable<Transform> Children(GameObject g)
@@ -383,7 +383,7 @@ namespace Play
             }
         }
 
-        private static bool Shown(string canvas)
+        public static bool Shown(string canvas)
         {
             GameObject panel = GameObject.Find(canvas + "/BackgroundImage");
             return GameObject.Find(canvas + "/Background") != null && panel != null && panel.GetComponent<CanvasGroup>().alpha > 0f;
