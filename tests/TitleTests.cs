@@ -58,9 +58,11 @@ namespace Game.Tests
         {
             new Play().Run("click Canvas/TwitterButton");
             string url = Debug.Lines.Single(l => l.StartsWith("OpenURL ")).Substring(8);
-            Assert.Equal("https://twitter.com/intent/tweet?&text=%E3%81%86%E3%81%A1%E3%81%AE%E3%81%AB%E3%82%83%E3%82%93%E3%81%93"
-                + "%EF%BC%81+-%E3%81%AA%E3%81%9E%E3%81%A8%E3%81%8D%E3%82%B2%E3%83%BC%E3%83%A0-"
-                + "+https%3A%2F%2Fplay.google.com%2Fstore%2Fapps%2Fdetails%3Fid%3Dcom.zaldara.catgirl", url);
+            const string intent = "https://twitter.com/intent/tweet?&text=";
+            Assert.StartsWith(intent + "%", url);
+            Assert.Contains("+https%3A%2F%2F", url);
+            Assert.Equal(_Global._Common.APP_NAME + " " + _Global._Common.APP_URL_ANDROID,
+                System.Uri.UnescapeDataString(url.Substring(intent.Length).Replace('+', ' ')));
         }
 
         [Fact]
