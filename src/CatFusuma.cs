@@ -392,6 +392,10 @@ public class CatFusuma : StageManager
         {
             Action3_ChestTopCloseObj.SetActive(true);
             Action6_ChestTopOpenObj.SetActive(false);
+            if (Action9_ChestCenterOpenGumBallObj.activeSelf)
+            {
+                Action10_GumBallObj.SetActive(true);
+            }
         }
     }
     private void ChangeChestCenter(bool isOpen)
@@ -402,6 +406,7 @@ public class CatFusuma : StageManager
 
             // After the gum ball has been taken, opening the centre drawer shows the empty drawer.
             // Before that, it shows the drawer with the ball and the ball you can pick up.
+            // The open top drawer covers the ball, so it stays hidden until the top is closed.
             if(isGumBallGet)
             {
                 Action7_ChestCenterOpenObj.SetActive(true);
@@ -412,7 +417,7 @@ public class CatFusuma : StageManager
             {
                 Action7_ChestCenterOpenObj.SetActive(false);
                 Action9_ChestCenterOpenGumBallObj.SetActive(true);
-                Action10_GumBallObj.SetActive(true);
+                Action10_GumBallObj.SetActive(!Action6_ChestTopOpenObj.activeSelf);
             }
         }
         else

@@ -127,7 +127,9 @@ public class CatGohan : StageManager {
 			//店員がうつむく動作が終わったら
 			if (GirlAnimatorStateInfo.IsName("Girl@SitPlease") && GirlAnimatorStateInfo.normalizedTime >= 3f) {
 				//成功（もぐもぐ移動アニメ開始）
-				if (isStageSuccess == true) {
+				// The cat's animator may still show its idle state on the frames after isMogumogu is
+				// set, so the shift and the meow are done only on the frame that sets it.
+				if (isStageSuccess == true && !CatAnimator.GetBool ("isMogumogu")) {
 					CatAnimator.SetBool ("isMogumogu", true);
 					//ねこの位置をもぐもぐ状態の見た目にあわせて左にちょっと移動させて
 					Vector2 fb = CatObj.transform.localPosition;
@@ -183,11 +185,9 @@ public class CatGohan : StageManager {
 		if (isOpen) {
 			Action1_CoolerTopDoorCloseObj.SetActive (false);
 			Action3_CoolerTopDoorOpenObj.SetActive (true);
-			PlaySound.Play (CoolerDoorOpenSound);
 		} else {
 			Action1_CoolerTopDoorCloseObj.SetActive (true);
 			Action3_CoolerTopDoorOpenObj.SetActive (false);
-			PlaySound.Play (CoolerDoorCloseSound);
 		}
 	}
 

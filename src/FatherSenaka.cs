@@ -361,6 +361,11 @@ public class FatherSenaka : StageManager
 						// hidden so the player cannot move it away during the one-second move.
 						if (gameObject.transform.position.x < 0f)
 						{
+							// As below, the newspaper sequence is killed and the girl shown again.
+							FatherGuiguiSequence.Kill(false);
+							FatherAnimator.SetInteger("type", FATHER_IDLE);
+							GirlObj.transform.localPosition = girlChannelPos;
+							GirlObj.SetActive(true);
 							
 							// Stops any slide tween still running on the stage so it does not
 							// fight the DOMove back to the origin.

@@ -94,6 +94,8 @@ public class GomibakoShot : StageManager
 				SuccessGameManager.DoSuccess(2);
 			});
 			
+			// The jump check below must not start a new jump from the snapped-back cat.
+			return;
 		}else if(KamikuzuScript.isKamikuzuSuccess == false)
 		{
 			
@@ -123,6 +125,7 @@ public class GomibakoShot : StageManager
 					
 				});
             });
+			return;
 		}
 		
 		

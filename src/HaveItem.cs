@@ -96,6 +96,8 @@ public class HaveItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         var itemTexture = Resources.Load("Stage/" + stageName + "/Item" + ItemVal) as Texture2D;
         // The sprite is rebuilt from the texture on each drag; a missing Item image makes width
         // throw.
+        // The last drag's sprite is destroyed first, so they do not pile up.
+        Destroy(DragItemObj.GetComponent<Image>().sprite);
         DragItemObj.GetComponent<Image>().sprite
             = Sprite.Create(itemTexture, new Rect(0.0f, 0.0f, itemTexture.width, itemTexture.height), Vector2.zero);
         // ドラッグアイテム 座標を指座標に固定（Local座標）

@@ -59,7 +59,9 @@ public class ItemsManager : MonoBehaviour {
         var CountMax = posX.Length + 1;
 
         // アイテム数が最大数より小さい場合、
-        if (gameObject.transform.childCount < CountMax) {
+        // Without an X position the item takes the next slot, so only posX.Length items fit; with
+        // one it takes the place of an item destroyed at the end of this frame, which still counts.
+        if (gameObject.transform.childCount < (ItemX == NON_ITEM ? posX.Length : CountMax)) {
             // Names are searched from HaveItem0 up, so a freed index is reused before higher ones.
             for (int i = 0; i < CountMax; i++) {
                 if (gameObject.transform.Find("HaveItem" + i) == null) {

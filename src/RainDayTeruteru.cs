@@ -237,6 +237,9 @@ public class RainDayTeruteru : StageManager {
 		} else {
 			Action23_ChestTopCloseObj.SetActive(true);
 			Action26_ChestTopOpenObj.SetActive(false);
+			if(Action29_ChestBottomOpenKuchibeniObj.activeSelf) {
+				Action30_KuchibeniObj.SetActive(true);
+			}
 		}
 	}
 
@@ -251,7 +254,8 @@ public class RainDayTeruteru : StageManager {
 			} else {
 				Action28_ChestBottomOpenObj.SetActive(false);
 				Action29_ChestBottomOpenKuchibeniObj.SetActive(true);
-				Action30_KuchibeniObj.SetActive(true);
+				// An open top or middle drawer keeps the lipstick hidden, as when it is opened.
+				Action30_KuchibeniObj.SetActive(!Action26_ChestTopOpenObj.activeSelf && !Action27_ChestCenterOpenObj.activeSelf);
 			}
 		} else {
 			Action25_ChestBottomCloseObj.SetActive(true);

@@ -205,7 +205,7 @@ public class SyukudaiCutter : StageManager {
 			} else {
 				Action7_DeskBottomOpen_Obj.SetActive(false);
 				Action9_DeskBottomOpenTape_Obj.SetActive(true);
-				Action10_Tape_Obj.SetActive(true);
+				Action10_Tape_Obj.SetActive(!Action6_DeskTopOpen_Obj.activeSelf);
 			}
 		} else {
 			Action4_DeskBottomClose_Obj.SetActive(true);

@@ -104,6 +104,9 @@ namespace Game.Tests
             {
                 play.Run("tap Action60", "wait 0.7", "click ItemDialogCanvas/BackgroundImage/ItemImageButton", "wait 0.3");
             }
+            // A sixth item with no place of its own is refused before anything is made.
+            Assert.Equal(99999, Play.Get<ItemsManager>("ItemsCanvas/Items").SetItem(7));
+            Assert.Equal(5, Play.Items().Length);
             play.Run("tap Action40", "wait 0.3");
             Assert.Equal("ItemsOver", Message);
             Assert.Equal(0f, Time.timeScale);

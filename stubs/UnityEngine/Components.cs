@@ -141,6 +141,7 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { Set(name, value, false); }
         public void SetInteger(string name, int value) { Set(name, value, 0); }
+        public bool GetBool(string name) { return parameters.TryGetValue(name, out object value) && (bool)value; }
 
         private void Set(string name, object value, object unset)
         {
