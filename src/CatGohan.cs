@@ -132,12 +132,12 @@ public class CatGohan : StageManager {
 				if (isStageSuccess == true && !CatAnimator.GetBool ("isMogumogu")) {
 					CatAnimator.SetBool ("isMogumogu", true);
 					//ねこの位置をもぐもぐ状態の見た目にあわせて左にちょっと移動させて
-					Vector2 fb = CatObj.transform.localPosition;
+					Vector2 pos = CatObj.transform.localPosition;
 					// The eating sprite is drawn offset from the idle one, so the cat is shifted
 					// 0.57 left and 0.16 up once when eating starts.
-					fb.x = fb.x - 0.57f;
-					fb.y = fb.y + 0.16f;
-					CatObj.transform.localPosition = fb;
+					pos.x = pos.x - 0.57f;
+					pos.y = pos.y + 0.16f;
+					CatObj.transform.localPosition = pos;
 
 					//ねこの声
 					PlaySound.Play (NyaaSound);
