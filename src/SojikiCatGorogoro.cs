@@ -639,7 +639,7 @@ public class SojikiCatGorogoro : StageManager {
 				// that item's object is destroyed afterwards.
 				int itemIndex = ItemsManager.SetItem(itemVal, (int)goItem.transform.localPosition.x);
 
-				OpenViewItem(itemIndex, (int)itemVal);
+				OpenViewItem(itemIndex, itemVal);
 
 
 				ItemDialogManager.OpenDialog(item1ItemVal);
