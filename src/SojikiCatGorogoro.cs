@@ -904,8 +904,7 @@ public class SojikiCatGorogoro : StageManager {
 				AppendCallback(() => {
 
 
-					GameObject go = CatObj;
-					go.transform.
+					CatObj.transform.
 					DOLocalMove(new Vector3(7.32f, -3.61f, CatObj.transform.localPosition.z), 1.0f)
 					.OnStart(() => {
 						
