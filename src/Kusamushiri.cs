@@ -603,12 +603,12 @@ public class Kusamushiri : StageManager {
 				DOTween.Sequence()
 					.AppendInterval(1f)
 					.AppendCallback(()=>{
-						CatKagoAnimator.SetInteger("type", 1);
+						CatKagoAnimator.SetInteger("type", CAT_KAGO_KIZUKI);
 						DOTween.Sequence().AppendInterval(1f).AppendCallback(()=>{
-							CatKagoAnimator.SetInteger("type", 2);
+							CatKagoAnimator.SetInteger("type", CAT_KAGO_JARE);
 							DOTween.Sequence().AppendInterval(1f).AppendCallback(()=>{
 								GirlObj.SetActive(false);
-								CatKagoAnimator.SetInteger("type", 3);
+								CatKagoAnimator.SetInteger("type", CAT_KAGO_NOTHING);
 								CatObj.SetActive(true);
 								// The cat walks for 2 s and then jumps to its sleeping spot with
 								// the ZZZ animation. Touch is turned back on only at this point.
