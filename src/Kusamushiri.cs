@@ -410,7 +410,7 @@ public class Kusamushiri : StageManager {
 					}
 					ItemsManager.SetItem(new int[]{index});
 				}
-			} else if(ActionNum == GIRL_SIT_SNAKE){
+			} else if(ActionNum == 10){
 				//縁側フスマ引く・縁側フスマ左
 				UtilTouch.isEnabled = false;
 				// isFusumLeftMoved is flipped before the tween starts, so it always tells which
@@ -467,7 +467,7 @@ public class Kusamushiri : StageManager {
 					UtilTouch.isEnabled = false;
 					GetUpSnake(); // ヘビ起こし失敗
 				}
-			} else if(ActionNum == GIRL_GYAA){
+			} else if(ActionNum == 11){
 				//ホース拾う
 				if(isRedTowelGet && !isHoseGet) {
 					isHoseGet = true;
@@ -625,7 +625,7 @@ public class Kusamushiri : StageManager {
 						});
 					});
 			}
-			else if(ActionNum == GIRL_GYAA && ItemVal.Equals(1)){
+			else if(ActionNum == 11 && ItemVal.Equals(1)){
 				// Using the basket on the red towel when the blue towel is on it takes the blue
 				// towel back as item 2. Otherwise it takes the red towel as item 3 and shows the
 				// hose, unless the hose was already picked up.
@@ -656,7 +656,7 @@ public class Kusamushiri : StageManager {
 					PlaySound.Play (DosaSound);
 				}
 			}
-			else if(ActionNum == GIRL_GYAA && ItemVal.Equals(3)){
+			else if(ActionNum == 11 && ItemVal.Equals(3)){
 				// Putting the red towel back returns the basket as item 1 and hides the hose
 				// again, so the hose is reachable only while the red towel is taken.
 				GameObject item = ItemsObj.transform.Find ("HaveItem"+ItemNumberNo).gameObject;
@@ -668,7 +668,7 @@ public class Kusamushiri : StageManager {
 				isRedTowelGet = false;
 				PlaySound.Play (DosaSound);
 			}
-			else if(ActionNum == GIRL_GYAA && ItemVal.Equals(2)){
+			else if(ActionNum == 11 && ItemVal.Equals(2)){
 				GameObject item = ItemsObj.transform.Find ("HaveItem"+ItemNumberNo).gameObject;
 				int index = 1;
 				ItemsManager.SetItem(new int[]{index, (int)item.transform.localPosition.x});
