@@ -361,7 +361,7 @@ public class OshaberiObachan : StageManager
 			SpRendBlockHibi.sprite = SpHibiOpen;
 			SoundDogyaObj.SetActive( true );
 
-			SoundDogyaObj.transform.DOPunchScale(new  Vector3(1f, 1f), 0.8f, GIRL_TIPTOE, 1f ).OnComplete ( ()=> {
+			SoundDogyaObj.transform.DOPunchScale(new  Vector3(1f, 1f), 0.8f, 10, 1f ).OnComplete ( ()=> {
 				SoundDogyaObj.SetActive( false );
 
 			});
@@ -548,7 +548,7 @@ public class OshaberiObachan : StageManager
 
 
 
-			}else if( cur_val == GIRL_TIPTOE ){
+			}else if( cur_val == 10 ){
 
 				// Touch stays off for the rest of the walk, because both outcomes end the stage.
 				UtilTouch.isEnabled = false;
