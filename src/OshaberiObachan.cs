@@ -170,7 +170,7 @@ public class OshaberiObachan : StageManager
 	/// </summary>
 	void SetNininbaori(){
 
-		CatAnimator.SetInteger ("type", 8);
+		CatAnimator.SetInteger ("type", CAT_IDLE_GLASS_MASK);
 
 		Sequence seq = DOTween.Sequence();
 		seq.AppendInterval( 1f );
@@ -197,9 +197,9 @@ public class OshaberiObachan : StageManager
 	/// </summary>
 	void WalkGirl(){
 
-		ObachanAnimator.SetInteger ("type", 1 );
+		ObachanAnimator.SetInteger ("type", OBACHAN_GIRARI );
 		// Default sweat animation for the girl without disguise, GIRL_ASE.
-		int girlAseAnimType = 2;
+		int girlAseAnimType = GIRL_ASE;
 
 
 		GirlAnimatorStateInfo = GirlAnimator.GetCurrentAnimatorStateInfo ( 0 );
@@ -222,26 +222,26 @@ public class OshaberiObachan : StageManager
 			CatAnimatorStateInfo = CatAnimator.GetCurrentAnimatorStateInfo ( 0 );
 
 			if( CatAnimatorStateInfo.IsName ( "Cat@IdleMask" ) ){
-				CatAnimator.SetInteger ("type", 5);
+				CatAnimator.SetInteger ("type", CAT_WALK_MASK);
 
 			}else if( CatAnimatorStateInfo.IsName ( "Cat@IdleGlass" ) ){
-				CatAnimator.SetInteger ("type", 4);
+				CatAnimator.SetInteger ("type", CAT_WALK_GLASS);
 
 			}else{
-				CatAnimator.SetInteger ("type", 3);
+				CatAnimator.SetInteger ("type", CAT_WALK);
 
 			}
 
 
 			if( GirlAnimatorStateInfo.IsName ( "Girl@IdleGlassMask" ) ){
 				GirlAnimator.SetInteger ("type", GIRL_WALK_GLASS_MASK);
-				girlAseAnimType = 8;
+				girlAseAnimType = GIRL_GLASS_MASK_ASE;
 			}else if( GirlAnimatorStateInfo.IsName ( "Girl@IdleMask" ) ){
 				GirlAnimator.SetInteger ("type", GIRL_WALK_MASK);
-				girlAseAnimType = 4;
+				girlAseAnimType = GIRL_MASK_ASE;
 			}else if( GirlAnimatorStateInfo.IsName ( "Girl@IdleGlass" ) ){
 				GirlAnimator.SetInteger ("type", GIRL_WALK_GLASS);
-				girlAseAnimType = 6;
+				girlAseAnimType = GIRL_GLASS_ASE;
 			}else{
 				GirlAnimator.SetInteger ("type", GIRL_WALK);
 			}
