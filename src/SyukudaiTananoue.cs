@@ -725,7 +725,7 @@ public class SyukudaiTananoue : StageManager
 					GirlObj.transform.localPosition = girlOnTanaPos;
 					// This moves this manager's own object, so the view scrolls down by 1.8 to
 					// where the cat is.
-					gameObject.transform.DOMove((Vector2)new Vector2(0f,-1.8f), 1f).OnComplete(() => {
+					gameObject.transform.DOMove(new Vector2(0f,-1.8f), 1f).OnComplete(() => {
 						GirlObj.transform.localPosition = girlTanaOnMikanBoxPos;
 						GirlAnimator.SetInteger("type",GIRL_MIKANBOX_STUDY);
 						CatAnimator.SetInteger("type",CAT_RUN_LEFT);
