@@ -510,9 +510,9 @@ public class SyukudaiTananoue : StageManager
                 this.PlaySound.Play(BagCloseSound);
 			}else if(Action == 38){
                 GameObject TargetItemObj = ItemsObj.transform.Find("HaveItem" + selectedViewItemIndex).gameObject;
-                int BagItemVal = 4;
-                int ItemIndexHammer = this.ItemsManager.SetItem(new int[]{BagItemVal, (int)TargetItemObj.transform.localPosition.x});
-                OpenViewItem(ItemIndexHammer, BagItemVal);
+                int HammerItemVal = 4;
+                int ItemIndexHammer = this.ItemsManager.SetItem(new int[]{HammerItemVal, (int)TargetItemObj.transform.localPosition.x});
+                OpenViewItem(ItemIndexHammer, HammerItemVal);
                 Destroy(TargetItemObj);
 				isHammerGet = true;
                 this.PlaySound.Play(GetItemSound);
