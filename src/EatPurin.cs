@@ -333,16 +333,16 @@ public class EatPurin : StageManager {
 		// inventory slot index of the item used and param[2] its item value, so a two-element
 		// array would throw here.
 		int type = param[0];
-		int? freeSaveWord = null;
-		int? typeSaveWord = null;
+		int? usedItemIndex = null;
+		int? usedItemVal = null;
 		if(1 < param.Length){
-			freeSaveWord = param[1];
-			typeSaveWord = param[2];
+			usedItemIndex = param[1];
+			usedItemVal = param[2];
 		}
 
 		// Without an item value this is a plain tap on the scene; otherwise the item value picks
 		// the combination in the branch below.
-		if(typeSaveWord == null){
+		if(usedItemVal == null){
 			if(type == 1){
 				ChangeCoolerTopDoor(true);
 				PlaySound.Play(CoolerDoorOpenSound);
@@ -487,9 +487,9 @@ public class EatPurin : StageManager {
 		}else{
 			// Item 2 is the pudding; putting it on the table makes the cat stretch toward it
 			// unless the cat is already at the TV.
-			if(type == 22 && typeSaveWord == 2){
+			if(type == 22 && usedItemVal == 2){
 				isOnPurin = true;
-				GameObject item1 = ItemsObj.transform.Find("HaveItem"+freeSaveWord).gameObject;
+				GameObject item1 = ItemsObj.transform.Find("HaveItem"+usedItemIndex).gameObject;
 				SlideLeftItem(item1);
 				Destroy(item1);
 				GirlAnimator.SetInteger("type", GIRL_ON_PURIN);
@@ -501,13 +501,13 @@ public class EatPurin : StageManager {
 					CatAnimator.SetInteger("type", CAT_NOBI);
 				}
 				PlaySound.Play(PutSound);
-			}else if(type == 22 && typeSaveWord == 1 && isOnPurin){
+			}else if(type == 22 && usedItemVal == 1 && isOnPurin){
 				CatAnimatorStateInfo = CatAnimator.GetCurrentAnimatorStateInfo(0);
 				// If the cat is still stretched at the table, eating fails: the cat knocks the
 				// table and runs off, and failure is reported when it leaves the scene.
 				if(CatAnimatorStateInfo.IsName("Cat@BackNobi")){
 					UtilTouch.isEnabled = false;
-					GameObject item1 = ItemsObj.transform.Find("HaveItem"+freeSaveWord).gameObject;
+					GameObject item1 = ItemsObj.transform.Find("HaveItem"+usedItemIndex).gameObject;
 					SlideLeftItem(item1);
 					Destroy(item1);
 					GirlAnimator.SetInteger("type", GIRL_TABLE_CRASH_01);
@@ -538,7 +538,7 @@ public class EatPurin : StageManager {
 					PlaySound.Play(NyaaSound);
 				}else if(CatAnimatorStateInfo.IsName("Cat@BackPo")){
 					UtilTouch.isEnabled = false;
-					GameObject item1 = ItemsObj.transform.Find("HaveItem"+freeSaveWord).gameObject;
+					GameObject item1 = ItemsObj.transform.Find("HaveItem"+usedItemIndex).gameObject;
 					SlideLeftItem(item1);
 					Destroy(item1);
 					GirlAnimator.SetInteger("type", GIRL_EAT_PURIN);
@@ -549,9 +549,9 @@ public class EatPurin : StageManager {
 								});
 					PlaySound.Play(GirlEatPurinSound);
 				}
-			}else if(type == 19 && typeSaveWord == 3){
+			}else if(type == 19 && usedItemVal == 3){
 				UtilTouch.isEnabled = false;
-				GameObject item1 = ItemsObj.transform.Find("HaveItem"+freeSaveWord).gameObject;
+				GameObject item1 = ItemsObj.transform.Find("HaveItem"+usedItemIndex).gameObject;
 				SlideLeftItem(item1);
 				Destroy(item1);
 				TVScreenAnimator.SetInteger("type", TV_BLACK_CAT);
@@ -564,8 +564,8 @@ public class EatPurin : StageManager {
 									UtilTouch.isEnabled = true;
 								});
 				PlaySound.Play(TVSwitchSound);
-			}else if(type == 70 && typeSaveWord == 4){
-				GameObject item1 = ItemsObj.transform.Find("HaveItem"+freeSaveWord).gameObject;
+			}else if(type == 70 && usedItemVal == 4){
+				GameObject item1 = ItemsObj.transform.Find("HaveItem"+usedItemIndex).gameObject;
 				int potFukuroSetVal = 5;
 				if(isSpoonGet) potFukuroSetVal = 6;
 				ItemsManager.SetItem(potFukuroSetVal, (int)item1.transform.localPosition.x);
@@ -576,8 +576,8 @@ public class EatPurin : StageManager {
 				Destroy(item2);
 				OpenViewItem(freeItemIndex, potOkomeVal);
 				PlaySound.Play(RiceSound);
-			}else if((type == 50 || type == 80) && typeSaveWord == 8){
-				GameObject item1 = ItemsObj.transform.Find("HaveItem"+freeSaveWord).gameObject;
+			}else if((type == 50 || type == 80) && usedItemVal == 8){
+				GameObject item1 = ItemsObj.transform.Find("HaveItem"+usedItemIndex).gameObject;
 				ItemsManager.SetItem(7, (int)item1.transform.localPosition.x);
 				Destroy(item1);
 				GameObject item2 = ItemsObj.transform.Find("HaveItem"+selectedViewItemIndex).gameObject;
@@ -586,21 +586,21 @@ public class EatPurin : StageManager {
 				Destroy(item2);
 				OpenViewItem(freeItemIndex, potOkomeUraSetVal);
 				PlaySound.Play(RiceSound);
-			}else if(type == 27 && (typeSaveWord == 7 || typeSaveWord == 8 || typeSaveWord == 9)){
-				GameObject item1 = ItemsObj.transform.Find("HaveItem"+freeSaveWord).gameObject;
+			}else if(type == 27 && (usedItemVal == 7 || usedItemVal == 8 || usedItemVal == 9)){
+				GameObject item1 = ItemsObj.transform.Find("HaveItem"+usedItemIndex).gameObject;
 				SlideLeftItem(item1);
 				Destroy(item1);
-				if(typeSaveWord == 7){
+				if(usedItemVal == 7){
 					kibakoType = "omote";
 					SpRendKibakoPutArea.sprite = SpKibakoOmote;
 					SpRendKibakoPutArea.enabled = true;
 					PlaySound.Play(PutSound);
-				}else if(typeSaveWord == 8){
+				}else if(usedItemVal == 8){
 					kibakoType = "omote_okome";
 					SpRendKibakoPutArea.sprite = SpKibakoOmoteOkome;
 					SpRendKibakoPutArea.enabled = true;
 					PlaySound.Play(PutSound);
-				}else if(typeSaveWord == 9){
+				}else if(usedItemVal == 9){
 					kibakoType = "ura";
 					SpRendKibakoPutArea.sprite = SpKibakoUra;
 					SpRendKibakoPutArea.enabled = true;
