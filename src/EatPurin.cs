@@ -395,12 +395,12 @@ public class EatPurin : StageManager {
 				// position, then reopens the item view on the new item.
 				GameObject item1 = ItemsObj.transform.Find("HaveItem"+selectedViewItemIndex).gameObject;
 				HaveItem item1HaveItem = item1.GetComponent<HaveItem>();
-				int kibakoType = 7;
-				if(item1HaveItem.ItemVal == 7) kibakoType = 9;
+				int kibakoVal = 7;
+				if(item1HaveItem.ItemVal == 7) kibakoVal = 9;
 
-				int freeItemIndex = ItemsManager.SetItem(kibakoType, (int)item1.transform.localPosition.x);
+				int freeItemIndex = ItemsManager.SetItem(kibakoVal, (int)item1.transform.localPosition.x);
 				Destroy(item1);
-				OpenViewItem(freeItemIndex, kibakoType);
+				OpenViewItem(freeItemIndex, kibakoVal);
 				PlaySound.Play(RotateSound);
 			}else if(type == 50){
 				isSpoonGet = true;
