@@ -247,7 +247,7 @@ public class EatPurin : StageManager {
 		if(kibakoType == "non" && !isRimoconGet){
 			if(kickCount == 0 || kickCount == 1){
 				UtilTouch.isEnabled = false;
-				int girlAnimType = 0;
+				int girlAnimType = GIRL_IDLE;
 				GirlAnimatorStateInfo = GirlAnimator.GetCurrentAnimatorStateInfo(0);
 				// The table animation chosen depends on whether the pudding is already on the
 				// table, and the girl returns to that same state when the kick ends.
@@ -418,7 +418,7 @@ public class EatPurin : StageManager {
 				// before that, or after the fall, tapping it does nothing.
 				if(kickCount == 2){
 					UtilTouch.isEnabled = false;
-					int girlAnimType = 0;
+					int girlAnimType = GIRL_IDLE;
 					GirlAnimatorStateInfo = GirlAnimator.GetCurrentAnimatorStateInfo(0);
 					if(GirlAnimatorStateInfo.IsName("Girl@ItadakiOnPurin")){
 						girlAnimType = GIRL_ON_PURIN;
