@@ -560,9 +560,9 @@ public class CatFusuma : StageManager
                         {
                             GirlAnimator.SetBool("isGetMonkey", false);
                             Action20_MonkeyDoll_Obj.SetActive(false);
-                            int itemIndex2 = 2;
-                            ItemDialogManager.OpenDialog(itemIndex2);
-                            ItemsManager.SetItem(new int[] { itemIndex2 });
+                            int itemNum = 2;
+                            ItemDialogManager.OpenDialog(itemNum);
+                            ItemsManager.SetItem(new int[] { itemNum });
                             PlaySound.Play(GetItemSound);
                         });
                     });
@@ -577,9 +577,9 @@ public class CatFusuma : StageManager
             {
                 isGumBallGet = true;
                 ChangeChestCenter(true);
-                int itemIndex2 = 1;
-                ItemDialogManager.OpenDialog(itemIndex2);
-                ItemsManager.SetItem(new int[] { itemIndex2 });
+                int itemNum = 1;
+                ItemDialogManager.OpenDialog(itemNum);
+                ItemsManager.SetItem(new int[] { itemNum });
 
                 PlaySound.Play(GetItemSound);
             }
