@@ -188,7 +188,7 @@ public class EscapeHorrorDream : StageManager
                         SpRendDanBall1.sprite = SpDanBallOpen;
 
                         ViewKemuri(Action1_DanBallObj.transform.localPosition.x, Action1_DanBallObj.transform.localPosition.y);
-                        GirlAnimator.SetInteger("type", 1);
+                        GirlAnimator.SetInteger("type", GIRL_GYAA);
                         SoundGyaaObj.SetActive(true);
 
                         if (!isKeyGet)
@@ -208,7 +208,7 @@ public class EscapeHorrorDream : StageManager
                             SpRendYurei.DOFade(0f, 0.4f);
 
                             SpRendDanBall1.sprite = SpDanBallClose;
-                            GirlAnimator.SetInteger("type", 0);
+                            GirlAnimator.SetInteger("type", GIRL_IDLE);
                             SoundGyaaObj.SetActive(false);
 
                             YureiColl.enabled = false;
@@ -235,7 +235,7 @@ public class EscapeHorrorDream : StageManager
                     {
                         SpRendDanBall2.sprite = SpDanBallOpen;
                         ViewKemuri(Action2_DanBallObj.transform.localPosition.x, Action2_DanBallObj.transform.localPosition.y);
-                        GirlAnimator.SetInteger("type", 1);
+                        GirlAnimator.SetInteger("type", GIRL_GYAA);
                         SoundGyaaObj.SetActive(true);
 
                         SpRendKarakasa.color = new Color(1f, 1f, 1f, 1f);
@@ -245,7 +245,7 @@ public class EscapeHorrorDream : StageManager
                             SpRendKarakasa.DOFade(0f, 0.4f);
 
                             SpRendDanBall2.sprite = SpDanBallClose;
-                            GirlAnimator.SetInteger("type", 0);
+                            GirlAnimator.SetInteger("type", GIRL_IDLE);
                             SoundGyaaObj.SetActive(false);
 
                             isMonsterView = false;
@@ -271,7 +271,7 @@ public class EscapeHorrorDream : StageManager
                             SpRendTakarabako.sprite = SpTakarabakoOpen;
                             ViewKemuri(Action3_TakarabakoObj.transform.localPosition.x, Action3_TakarabakoObj.transform.localPosition.y);
 
-                            GirlAnimator.SetInteger("type", 1);
+                            GirlAnimator.SetInteger("type", GIRL_GYAA);
                             SoundGyaaObj.SetActive(true);
 
                             CatShippoObj.SetActive(true);
@@ -308,7 +308,7 @@ public class EscapeHorrorDream : StageManager
                                 SpRendDokuro.DOFade(0f, 0.4f);
 
                                 SpRendTakarabako.sprite = SpTakarabakoClose;
-                                GirlAnimator.SetInteger("type", 0);
+                                GirlAnimator.SetInteger("type", GIRL_IDLE);
                                 SoundGyaaObj.SetActive(false);
 
                                 isMonsterView = false;
@@ -351,7 +351,7 @@ public class EscapeHorrorDream : StageManager
                 // The girl is moved to a fixed spot and switched to animator type 2, which matches
                 // GIRL_CAT_URESHINAKI.
                 GirlObj.transform.localPosition = new Vector3(2.52f, -1f, GirlObj.transform.localPosition.z);
-                GirlAnimator.SetInteger("type", 2);
+                GirlAnimator.SetInteger("type", GIRL_CAT_URESHINAKI);
 
                 // The timeline for the success ending: at 1.8 s the dream scene is hidden and the
                 // dream base is moved 10 up over 1 s. At 3.6 s the sleeping girl switches to type
@@ -368,7 +368,7 @@ public class EscapeHorrorDream : StageManager
 
                 DOTween.Sequence().AppendInterval(3.6f).AppendCallback(() =>
                 {
-                    GirlSleepingAnimator.SetInteger("type", 1);
+                    GirlSleepingAnimator.SetInteger("type", GIRL_SLEEPING_HO);
 
                     DOTween.Sequence().AppendInterval(1f).AppendCallback(() =>
                     {
@@ -402,7 +402,7 @@ public class EscapeHorrorDream : StageManager
                 CatFaceObj.SetActive(false);
 
                 // Type 1 is the scream pose, matching GIRL_GYAA.
-                GirlAnimator.SetInteger("type", 1);
+                GirlAnimator.SetInteger("type", GIRL_GYAA);
                 CatKigurumiObj.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
                 CatKigurumiObj.SetActive(true);
                 CatKigurumiObj.transform.DOScale(new Vector3(1f, 1f, 1f), 1.6f).SetEase(Ease.OutExpo).OnComplete(() =>
