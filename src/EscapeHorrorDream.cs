@@ -426,11 +426,11 @@ public class EscapeHorrorDream : StageManager
                 // Switches the ghost to animator type YUREI_IDLE.
                 YureiAnimator.SetInteger("type", YUREI_IDLE);
 
-                // Item index 1 is the key. The item branch below opens the chest when it receives
+                // Item value 1 is the key. The item branch below opens the chest when it receives
                 // item value 1.
-                int itemIndex = 1;
-                ItemDialogManager.OpenDialog(itemIndex);
-                ItemsManager.SetItem(new int[] { itemIndex });
+                int keyItemVal = 1;
+                ItemDialogManager.OpenDialog(keyItemVal);
+                ItemsManager.SetItem(new int[] { keyItemVal });
                 PlaySound.Play(GetItemSound);
             }
         }
