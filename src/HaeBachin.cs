@@ -288,31 +288,31 @@ public class HaeBachin : StageManager
     {
         int actionIndex = param[0];
         int? SetItemIndex = null;
-        int? CurrentItemIndex = null;
+        int? CurrentItemVal = null;
         if(param.Length > 1)
         {
             SetItemIndex = param[1];
-            CurrentItemIndex = param[2];
+            CurrentItemVal = param[2];
         }
 		
 		
-        if (CurrentItemIndex == null)
+        if (CurrentItemVal == null)
         {
             if (actionIndex == 1)
             {
 				Action1_NewsPaperObj.SetActive(false);
 				
-				int itemIndex = 1;
-				ItemDialogManager.OpenDialog(itemIndex);
-				ItemsManager.SetItem(itemIndex);
+				int itemVal = 1;
+				ItemDialogManager.OpenDialog(itemVal);
+				ItemsManager.SetItem(itemVal);
 				PlaySound.Play(GetItemSound);
 				
             }else if (actionIndex == 2)
             {
                 Action2_BatObj.SetActive(false);
-				int itemIndex = 2;
-				ItemDialogManager.OpenDialog(itemIndex);
-				ItemsManager.SetItem(itemIndex);
+				int itemVal = 2;
+				ItemDialogManager.OpenDialog(itemVal);
+				ItemsManager.SetItem(itemVal);
 				PlaySound.Play(GetItemSound);
 				
 			}else if (actionIndex == 4)
@@ -320,12 +320,12 @@ public class HaeBachin : StageManager
 				
 				GameObject becomeItemObj = ItemsObj.transform.Find("HaveItem"+selectedViewItemIndex).gameObject;
 				
-				int itemIndex = 3;
+				int itemVal = 3;
 				// The rolled newspaper, item 3, takes the on-screen x position of the selected
 				// item, which is destroyed. The view then reopens on the new entry.
-				int NewViewItemIndex = ItemsManager.SetItem(itemIndex, (int)becomeItemObj.transform.localPosition.x);
+				int NewViewItemIndex = ItemsManager.SetItem(itemVal, (int)becomeItemObj.transform.localPosition.x);
 				Destroy(becomeItemObj);
-				OpenViewItem(NewViewItemIndex, itemIndex);
+				OpenViewItem(NewViewItemIndex, itemVal);
 				
 				PlaySound.Play(ShinbunshiMarumeSound);
 			}
@@ -337,7 +337,7 @@ public class HaeBachin : StageManager
 			// and item 3 (the rolled paper) leads to swatting the fly and success.
 			if(actionIndex == 3)
 			{
-				if(CurrentItemIndex == 2){
+				if(CurrentItemVal == 2){
 					
 					UtilTouch.isEnabled = false;
 					
@@ -352,7 +352,7 @@ public class HaeBachin : StageManager
 			
 			if(actionIndex == 3)
 			{
-				if(CurrentItemIndex == 3){
+				if(CurrentItemVal == 3){
 
 					UtilTouch.isEnabled = false;
 					
