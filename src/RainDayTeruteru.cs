@@ -511,13 +511,13 @@ public class RainDayTeruteru : StageManager {
 				PlaySound.Play(TissueKasaneSound);
 			} else if(actionVal == 62 && 
 					  itemVal == 6) {
-				var targetRightTeruteruHaveItem = ItemsObj.transform.Find("HaveItem" + selectedViewItemIndex).gameObject;
-				var targetTissueHaveItem = ItemsObj.transform.Find("HaveItem" + itemIndex).gameObject;
+				var targetLeftTissueHaveItem = ItemsObj.transform.Find("HaveItem" + selectedViewItemIndex).gameObject;
+				var targetHimoHaveItem = ItemsObj.transform.Find("HaveItem" + itemIndex).gameObject;
 				int outVal = 8;
-				int haveVal = ItemsManager.SetItem(new int[] {outVal, (int)targetRightTeruteruHaveItem.transform.localPosition.x});
-				SlideLeftItem(targetTissueHaveItem);
-				Destroy(targetRightTeruteruHaveItem); // para1
-				Destroy(targetTissueHaveItem); // para2
+				int haveVal = ItemsManager.SetItem(new int[] {outVal, (int)targetLeftTissueHaveItem.transform.localPosition.x});
+				SlideLeftItem(targetHimoHaveItem);
+				Destroy(targetLeftTissueHaveItem); // para1
+				Destroy(targetHimoHaveItem); // para2
 
 				OpenViewItem(haveVal, outVal);
 				PlaySound.Play(TissueKasaneSound);
@@ -557,9 +557,9 @@ public class RainDayTeruteru : StageManager {
 				// after a 1 s delay, come back soaked, and the fail call fires 2 s after they
 				// return. Touch stays off for the whole sequence.
 				UtilTouch.isEnabled = false;
-				var targetLeftTeruteruHaveItem = ItemsObj.transform.Find("HaveItem" + itemIndex).gameObject;
-				SlideLeftItem(targetLeftTeruteruHaveItem);
-				Destroy(targetLeftTeruteruHaveItem);
+				var targetKasaHaveItem = ItemsObj.transform.Find("HaveItem" + itemIndex).gameObject;
+				SlideLeftItem(targetKasaHaveItem);
+				Destroy(targetKasaHaveItem);
 				GirlAnimator.SetInteger("type", GIRL_KASA);
 				CatAnimator.SetInteger("type", CAT_WALK);
 				CatObj.transform.DOLocalMoveX(catDefPos.x - 5.0f, 1.0f).SetDelay(1.0f);
