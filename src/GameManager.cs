@@ -103,7 +103,7 @@ public class GameManager : MonoBehaviour {
         // ステージ作成
         StageManager.SetStage();
         // ステージスライド・右サイドまでの X座標
-        rPosX = StageManager.StageWidth - 7.2f;
+        rPosX = StageManager.StageWidth - StageManager.MOVE_STAGE_X;
 
         // インタースティシャル表示（完了時の処理は HandleInterStitialShowResult）
         if (Advertisement.IsReady("video")) {
@@ -157,7 +157,7 @@ public class GameManager : MonoBehaviour {
         // タッチ無効
         UtilTouch.isEnabled = false;
         // 現在の X座標
-        var currentPosX = StageObj.transform.position.x + 7.2f;
+        var currentPosX = StageObj.transform.position.x + StageManager.MOVE_STAGE_X;
         // ボタン 無効化
         SlideLeftButtonCollider.enabled = false;
         // Both colliders stay off until the tween ends, so no second slide can start mid-move and
@@ -198,7 +198,7 @@ public class GameManager : MonoBehaviour {
         // タッチ無効
         UtilTouch.isEnabled = false;
         // 現在の X座標
-        var currentPosX = StageObj.transform.position.x - 7.2f;
+        var currentPosX = StageObj.transform.position.x - StageManager.MOVE_STAGE_X;
         // ボタン 無効化
         SlideLeftButtonCollider.enabled = false;
         SlideRightButtonCollider.enabled = false;

@@ -44,7 +44,7 @@ public class StageManager : MonoBehaviour
     public List<int> ItemHistoryList = new List<int>();
 
 
-    protected float stageWidth = 7.2f;
+    protected float stageWidth = MOVE_STAGE_X;
     public float StageWidth 
     { 
         get {
