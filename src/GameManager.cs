@@ -234,7 +234,7 @@ public class GameManager : MonoBehaviour {
     public float GetDragOffSetY() {
         // The offset scales with screen height so a dragged item sits the same distance above the
         // finger on every resolution.
-        var offsetY = 96f * _Global._Common.GetResolutionY();
+        var offsetY = _Global._Common.DRAG_ITEM_OFFSET_Y * _Global._Common.GetResolutionY();
         return offsetY;
     }
 
