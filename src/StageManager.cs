@@ -186,7 +186,7 @@ public class StageManager : MonoBehaviour
                     // Every item to the right of the removed one moves left by 138 local units,
                     // one slot, to close the gap. The target itself is skipped by matching
                     // ItemIndex.
-                    itemTransform.localPosition = new Vector2(itemTransform.localPosition.x - 138, itemTransform.localPosition.y);
+                    itemTransform.localPosition = new Vector2(itemTransform.localPosition.x - ItemsManager.DIST_X, itemTransform.localPosition.y);
                 }
             }
         }
