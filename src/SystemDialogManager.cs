@@ -37,8 +37,7 @@ public class SystemDialogManager : MonoBehaviour
         YesButtonObj = BackgroundImageObj.transform.Find("YesButton").gameObject;
         NoButtonObj = BackgroundImageObj.transform.Find("NoButton").gameObject;
         CancelButtonObj = BackgroundImageObj.transform.Find("CancelButton").gameObject;
-        var tmpObj = BackgroundImageObj.transform.Find("MessageImage").gameObject;
-        MessageImage = tmpObj.GetComponent<Image>();
+        MessageImage = BackgroundImageObj.transform.Find("MessageImage").gameObject.GetComponent<Image>();
 
         CanvasGroup = BackgroundImageObj.GetComponent<CanvasGroup>();
         // The dialog starts invisible and ignores input until one of the open methods runs.
