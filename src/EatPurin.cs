@@ -297,12 +297,12 @@ public class EatPurin : StageManager {
 				KickGirlAnimator.SetInteger("type", KICKGIRL_KICK);
 				SpRendKickGirl.enabled = true;
 				int count = 1;
-				// GIRL_TABLE_ONLY is 10, so this shake runs ten Yoyo steps, five out-and-back
-				// pushes and five kick sounds, longer than the earlier kicks.
-				LongChestObj.transform.DOLocalMoveX(2.6f, 0.1f).SetLoops(GIRL_TABLE_ONLY, LoopType.Yoyo);
+				// Ten Yoyo steps: five out-and-back pushes and five kick sounds, longer than the
+				// earlier kicks.
+				LongChestObj.transform.DOLocalMoveX(2.6f, 0.1f).SetLoops(10, LoopType.Yoyo);
 				Action18_Rimocon_Obj.transform.DOLocalMoveX(Action18_Rimocon_Obj.transform.localPosition.x + 0.1f, 0.1f)
-									.SetLoops(GIRL_TABLE_ONLY, LoopType.Yoyo);
-				KickGirlObj.transform.DOLocalMoveX(0.7f, 0.1f).SetLoops(GIRL_TABLE_ONLY, LoopType.Yoyo)
+									.SetLoops(10, LoopType.Yoyo);
+				KickGirlObj.transform.DOLocalMoveX(0.7f, 0.1f).SetLoops(10, LoopType.Yoyo)
 									.OnStepComplete(() => {
 										if(count % 2 == 1) PlaySound.Play(LockerKickSound);
 										++count;

@@ -518,10 +518,7 @@ public class Kinobori : StageManager {
 										GirlObj.transform.localPosition = girlGochinPos;
 										GirlAnimator.SetInteger("type", GIRL_GOCHIN);
 										SoundGochinObj.SetActive(true);
-										// The vibrato argument reuses GIRL_ASEASE, so its value
-										// (10) sets how many shakes the punch makes. Changing that
-										// constant changes this effect too.
-										SoundGochinObj.transform.DOPunchScale(new Vector3(0.8f, 0.8f), 0.8f, GIRL_ASEASE, 1f);
+										SoundGochinObj.transform.DOPunchScale(new Vector3(0.8f, 0.8f), 0.8f, 10, 1f);
 										DOTween.Sequence().AppendInterval(1.6f).AppendCallback(() => {
 											FailedGameManager.DoFailed(1);
 										});
