@@ -194,14 +194,14 @@ public class GomibakoShot : StageManager
         // read, so a two-element call throws.
         int actionIndex = param[0];
         int? SetItemIndex = null;
-        int? CurrentItemIndex = null;
+        int? CurrentItemVal = null;
         if(param.Length > 1)
         {
             SetItemIndex = param[1];
-            CurrentItemIndex = param[2];
+            CurrentItemVal = param[2];
         }
 		
-        if (CurrentItemIndex == null)
+        if (CurrentItemVal == null)
         {
             if (actionIndex == 1)
             {
@@ -234,9 +234,9 @@ public class GomibakoShot : StageManager
 			}else if (actionIndex == 3)
             {
 				Action3_FishCookie_Obj.SetActive(false);
-				int itemIndex = 1;
-				ItemDialogManager.OpenDialog(itemIndex);
-				ItemsManager.SetItem(itemIndex);
+				int itemVal = 1;
+				ItemDialogManager.OpenDialog(itemVal);
+				ItemsManager.SetItem(itemVal);
 				PlaySound.Play(GetItemSound);
 				
             }
@@ -245,7 +245,7 @@ public class GomibakoShot : StageManager
 			
 		}else if (actionIndex == 4){
 			
-			if(CurrentItemIndex == 1){
+			if(CurrentItemVal == 1){
 				
 				isCatJump = false;
 				CatJumpSequence.Kill(false);
