@@ -348,8 +348,7 @@ public class EscapeHorrorDream : StageManager
 
                 CatShippoObj.SetActive(false);
 
-                // The girl is moved to a fixed spot and switched to animator type 2, which matches
-                // GIRL_CAT_URESHINAKI.
+                // The girl is moved to a fixed spot and switched to GIRL_CAT_URESHINAKI.
                 GirlObj.transform.localPosition = new Vector3(2.52f, -1f, GirlObj.transform.localPosition.z);
                 GirlAnimator.SetInteger("type", GIRL_CAT_URESHINAKI);
 
@@ -401,7 +400,7 @@ public class EscapeHorrorDream : StageManager
 
                 CatFaceObj.SetActive(false);
 
-                // Type 1 is the scream pose, matching GIRL_GYAA.
+                // GIRL_GYAA is the scream pose.
                 GirlAnimator.SetInteger("type", GIRL_GYAA);
                 CatKigurumiObj.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
                 CatKigurumiObj.SetActive(true);
