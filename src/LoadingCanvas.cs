@@ -21,7 +21,7 @@ public class LoadingCanvas : MonoBehaviour {
 				Advertisement.Initialize("YOUR_GAME_ID", false);
 			}
 
-			CanvasGroup.DOFade(0f, 0.2f).SetUpdate(true).SetDelay(1f).OnComplete(() =>
+			CanvasGroup.DOFade(0f, _Global._Common.FADE_TIME).SetUpdate(true).SetDelay(1f).OnComplete(() =>
 			{
 				CanvasGroup.alpha = 0f;
 				CanvasGroup.blocksRaycasts = false;
@@ -31,7 +31,7 @@ public class LoadingCanvas : MonoBehaviour {
 			CanvasGroup.alpha = 1f;
 			CanvasGroup.blocksRaycasts = true;
 
-			CanvasGroup.DOFade(0f, 0.2f).SetUpdate(true).OnComplete(() =>
+			CanvasGroup.DOFade(0f, _Global._Common.FADE_TIME).SetUpdate(true).OnComplete(() =>
 			{
 				CanvasGroup.blocksRaycasts = false;
 			});

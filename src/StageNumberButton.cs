@@ -57,7 +57,7 @@ public class StageNumberButton : MonoBehaviour {
 		_Global._Common.StageNum = num;
 		_Global._Common.SetStageName();
 		LoadingCanvasGroup.blocksRaycasts = true;
-		LoadingCanvasGroup.DOFade(1f, 0.2f).SetUpdate(true).OnComplete(() =>
+		LoadingCanvasGroup.DOFade(1f, _Global._Common.FADE_TIME).SetUpdate(true).OnComplete(() =>
 		{
 			StartCoroutine(UtilSceneManager.COLoadScene("Stage"));
 		});

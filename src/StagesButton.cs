@@ -31,7 +31,7 @@ public class StagesButton : MonoBehaviour {
 		LoadingCanvasGroup.blocksRaycasts = true;
 		// The fade covers the scene before it is loaded, and SetUpdate(true) lets it run while
 		// paused.
-		LoadingCanvasGroup.DOFade(1f, 0.2f).SetUpdate(true).OnComplete(() =>
+		LoadingCanvasGroup.DOFade(1f, _Global._Common.FADE_TIME).SetUpdate(true).OnComplete(() =>
 		{
 			StartCoroutine(UtilSceneManager.COLoadScene("Stages"));
 		});

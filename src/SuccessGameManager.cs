@@ -157,7 +157,7 @@ public class SuccessGameManager : MonoBehaviour
 		// released on their own.
 		Resources.UnloadUnusedAssets ();
 		// SetUpdate(true) keeps the fade running even when Time.timeScale is 0.
-		LoadingCanvasGroup.DOFade(1f, 0.2f).SetUpdate(true).OnComplete(ReloadScene);
+		LoadingCanvasGroup.DOFade(1f, _Global._Common.FADE_TIME).SetUpdate(true).OnComplete(ReloadScene);
 	}
 
 	/**
@@ -171,7 +171,7 @@ public class SuccessGameManager : MonoBehaviour
 		_Global._Common.SetStageName();
 		LoadingCanvasGroup.blocksRaycasts = true;
 		Resources.UnloadUnusedAssets ();
-		LoadingCanvasGroup.DOFade(1f, 0.2f).SetUpdate(true).OnComplete(() =>
+		LoadingCanvasGroup.DOFade(1f, _Global._Common.FADE_TIME).SetUpdate(true).OnComplete(() =>
 		{
 			StartCoroutine(UtilSceneManager.COLoadScene("Stage"));
 		});

@@ -330,7 +330,7 @@ public class SystemDialogManager : MonoBehaviour
 
                 // The scene load starts only after the overlay is fully opaque, so the switch is
                 // hidden.
-                LoadingCanvasGroup.DOFade(1f, 0.2f).SetUpdate(true).OnComplete(() => {
+                LoadingCanvasGroup.DOFade(1f, _Global._Common.FADE_TIME).SetUpdate(true).OnComplete(() => {
                     StartCoroutine(UtilSceneManager.COLoadScene("Title"));
                 });
 
@@ -359,7 +359,7 @@ public class SystemDialogManager : MonoBehaviour
 
                 Resources.UnloadUnusedAssets();
 
-                LoadingCanvasGroup.DOFade(1f, 0.2f).SetUpdate(true).OnComplete(() => {
+                LoadingCanvasGroup.DOFade(1f, _Global._Common.FADE_TIME).SetUpdate(true).OnComplete(() => {
                     // Reloading the active scene restarts the current stage from scratch.
                     StartCoroutine(UtilSceneManager.COLoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name));
                 });
